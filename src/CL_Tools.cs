@@ -9,7 +9,7 @@ namespace WinAlertForClient {
 	/// MyTools の概要の説明です。
 	/// </summary>
 	public static class CL_Tools {
-		public static string GetOneData(ref string tar, string cutStr, bool cutFlg, bool trmFlg, bool QchkFlg, bool cutQFlg) {
+		public static string GetOneData(ref string tar, string cutStr, bool cutFlg = true, bool trmFlg = true, bool QchkFlg = true, bool cutQFlg = true) {
 
 			int ix = 0;
 
