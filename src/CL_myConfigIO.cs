@@ -487,6 +487,12 @@ namespace WinAlertForClient
                                     ms.lst.Add(m);
                                     nowID = ms.lst.Count - 1;
                                     break;
+                                case "mailCheckFlag":
+                                    if (nowID > -1 && nowID < ms.lst.Count)
+                                    {
+                                        ms.lst[nowID].ChkFlg = bool.Parse(line);
+                                    }
+                                    break;
                                 case "mailUserID":
                                     // Mail keys that appear before any mailSetting line have nowID
                                     // -1 and are dropped.
