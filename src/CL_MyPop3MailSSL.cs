@@ -414,9 +414,8 @@ namespace WinAlertForClient
 
 			//全てのメールの場合
 			if (resStr.StartsWith("+")) {
-				// Only RETR and UIDL are read until the terminating ".\r\n". TOP is also
-				// multi-line but gets a single Read, so its header text can be cut short.
-				if (req.ToUpper().StartsWith("RETR") || req.ToUpper().StartsWith("UIDL")) {
+				// RETR, UIDL and TOP are multi-line replies, read until the terminating ".\r\n".
+				if (req.ToUpper().StartsWith("RETR") || req.ToUpper().StartsWith("UIDL") || req.ToUpper().StartsWith("TOP")) {
 					//最終行が「.\r\n」ならOK
 					if (!resStr.EndsWith(".\r\n")) {
 						//最終行が「.\r\n」であることを確認
