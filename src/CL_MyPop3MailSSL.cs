@@ -414,10 +414,10 @@ namespace WinAlertForClient
 
 			//全てのメールの場合
 			if (resStr.StartsWith("+")) {
-				// RETR, UIDL and TOP are multi-line replies, read until the terminating ".\r\n".
+				// RETR, UIDL and TOP are multi-line replies, read until the terminating line "." ("\r\n.\r\n").
 				if (req.ToUpper().StartsWith("RETR") || req.ToUpper().StartsWith("UIDL") || req.ToUpper().StartsWith("TOP")) {
 					//最終行が「.\r\n」ならOK
-					if (!resStr.EndsWith(".\r\n")) {
+					if (!resStr.EndsWith("\r\n.\r\n")) {
 						//最終行が「.\r\n」であることを確認
 						do {
 							Array.Resize<Byte>(ref recv, 1048576);
@@ -428,7 +428,7 @@ namespace WinAlertForClient
 							} else {
 								throw new Exception("Read Error.");
 							}
-						} while (!resStr.EndsWith(".\r\n"));
+						} while (!resStr.EndsWith("\r\n.\r\n"));
 					}
 				}
 			}

@@ -32,9 +32,9 @@ namespace WinAlertForClient.Tests
 			}
 		}
 
-		static void DropMail(string subject, string extraHeader = "") {
+		static void DropMail(string subject, string extraHeader = "", string body = "") {
 			string text = extraHeader + "From: sender@example.test\r\nTo: alice@localhost\r\n"
-				+ "Subject: " + subject + "\r\n\r\nbody of " + subject + "\r\n";
+				+ "Subject: " + subject + "\r\n\r\n" + body + "body of " + subject + "\r\n";
 			File.WriteAllText(maildir + "new/" + DateTime.Now.Ticks + "." + (++mailNo) + ".test", text, Encoding.ASCII);
 		}
 
@@ -91,7 +91,12 @@ namespace WinAlertForClient.Tests
 
 		[Fact]
 		public void Receive_ReturnsEveryMailAndDeletesThem() {
-			DropMail("first");
+			// 本文は「.」で終わる 17 バイトの行: 一度に読める長さ(4096 や 16384)と素なので、どこかで読み切りが行末に重なる
+			StringBuilder lines = new StringBuilder();
+			for (int i = 0; i < 20000; i++) {
+				lines.Append("body " + i.ToString("D9") + ".\r\n");
+			}
+			DropMail("first", "", lines.ToString());
 			DropMail("second");
 			Label label = new Label();
 
