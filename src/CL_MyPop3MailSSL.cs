@@ -58,10 +58,11 @@ namespace WinAlertForClient
 				return true;											// 検証成功
 			}
 
-			// Chain errors only show a message and then fall through to return false. The user is
-			// offered a way to continue only for a host name mismatch.
+			// Chain errors show a message and fail, also when the host name does not match either.
+			// The user is offered a way to continue only for a host name mismatch alone.
 			if ((sslPolicyErrors & SslPolicyErrors.RemoteCertificateChainErrors) == SslPolicyErrors.RemoteCertificateChainErrors) {
 				MessageBox.Show("空でない配列を返しました！\nサーバー証明書の検証に失敗しました！", "Win Alert for Client", MessageBoxButtons.OK, MessageBoxIcon.Error);
+				return false;
 			}
 
 			if ((sslPolicyErrors & SslPolicyErrors.RemoteCertificateNameMismatch) == SslPolicyErrors.RemoteCertificateNameMismatch) {
