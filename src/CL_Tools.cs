@@ -171,8 +171,7 @@ namespace WinAlertForClient {
 
 		/// 指定文字列の削除
 		public static string CutString(string tar, string cutstr, short mode) {
-			string wk = "";
-			wk = tar;
+			string wk = tar;
 			if(wk.Length == 0) { return wk; }
 
 			// mode 0 strips both ends, 1 strips only the leading side, and 2 strips only the
@@ -199,11 +198,11 @@ namespace WinAlertForClient {
 
 			string wrk;
 
-			string ymd1, tim1;
-			string[] ymd = new string[3] { "", "", "" };
+			string ymd1;
+			string[] ymd1s = new string[3] { "", "", "" };
 			string[] tim1s = new string[3] { "", "", "" };
 
-			string ymd2, tim2;
+			string ymd2;
 			string[] ymd2s = new string[3] { "", "", "" };
 			string[] tim2s = new string[3] { "", "", "" };
 
@@ -219,9 +218,9 @@ namespace WinAlertForClient {
 			//分割(1)
 			wrk = tar1;
 			ymd1 = GetOneData(ref wrk, " ", true, true, true, true);
-			ymd[0] = GetOneData(ref ymd1, "/", true, true, true, true); //年
-			ymd[1] = GetOneData(ref ymd1, "/", true, true, true, true); //月
-			ymd[2] = ymd1;                                              //日
+			ymd1s[0] = GetOneData(ref ymd1, "/", true, true, true, true); //年
+			ymd1s[1] = GetOneData(ref ymd1, "/", true, true, true, true); //月
+			ymd1s[2] = ymd1;                                              //日
 			tim1s[0] = GetOneData(ref wrk, ":", true, true, true, true);//時
 			tim1s[1] = GetOneData(ref wrk, ":", true, true, true, true);//分
 			tim1s[2] = wrk;                                             //秒
@@ -237,9 +236,9 @@ namespace WinAlertForClient {
 			tim2s[2] = wrk;                                               //秒
 
 			//0詰め
-			ymd[0] = ymd[0].PadLeft(4, '0');  //年(4)
-			ymd[1] = ymd[1].PadLeft(2, '0');  //月(2)
-			ymd[2] = ymd[2].PadLeft(2, '0');  //日(2)
+			ymd1s[0] = ymd1s[0].PadLeft(4, '0');  //年(4)
+			ymd1s[1] = ymd1s[1].PadLeft(2, '0');  //月(2)
+			ymd1s[2] = ymd1s[2].PadLeft(2, '0');  //日(2)
 			ymd2s[0] = ymd2s[0].PadLeft(4, '0');  //年(4)
 			ymd2s[1] = ymd2s[1].PadLeft(2, '0');  //月(2)
 			ymd2s[2] = ymd2s[2].PadLeft(2, '0');  //日(2)
@@ -251,7 +250,7 @@ namespace WinAlertForClient {
 			tim2s[2] = tim2s[2].PadLeft(2, '0');  //秒(2)
 
 			//ソート
-			string wk1 = ymd[0] + '/' + ymd[1] + '/' + ymd[2] + ' ' + tim1s[0] + ':' + tim1s[1] + ':' + tim1s[2];
+			string wk1 = ymd1s[0] + '/' + ymd1s[1] + '/' + ymd1s[2] + ' ' + tim1s[0] + ':' + tim1s[1] + ':' + tim1s[2];
 			string wk2 = ymd2s[0] + '/' + ymd2s[1] + '/' + ymd2s[2] + ' ' + tim2s[0] + ':' + tim2s[1] + ':' + tim2s[2];
 			return wk1.CompareTo(wk2);
 		}
@@ -269,7 +268,7 @@ namespace WinAlertForClient {
 
 			string wrk;
 
-			string ymd1, tim1;
+			string ymd1;
 			string[] ymd1s = new string[3] { "", "", "" };
 			string[] tim1s = new string[3] { "", "", "" };
 
